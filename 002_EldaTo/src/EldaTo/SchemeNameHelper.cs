@@ -1,0 +1,117 @@
+using System;
+using System.CodeDom;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using System.Reflection;
+using System.Text.RegularExpressions;
+
+namespace EldaTo
+{
+    public class SchemeNameHelper
+    {
+        private readonly IFileLogger m_logger;
+
+        public SchemeNameHelper(IFileLogger logger)
+        {
+            m_logger = logger;
+        }
+
+        public string GetNewSchemeName(string schemeNameOrig, List<string> existingTemplates)
+        {
+            // A null existingTemplates throws here. ToString on a List logs its type name, not its
+            // items.
+            m_logger.LogInfo(MethodInfo.GetCurrentMethod(), "Enter method, schemeNameOrig = {0}, existingTemplates = {1}", schemeNameOrig, existingTemplates.ToString());
+            List<string> similarSchemes = this.FindSimilarSchemes(schemeNameOrig, existingTemplates);
+            List<Tuple<string, string>> similarSplittedSchemes = new List<Tuple<string, string>>();
+            foreach (string item in similarSchemes)
+            {
+                similarSplittedSchemes.Add(this.SplitSchemeName(item));
+            }
+
+            SplittedSchemeNameComparer comparer = new SplittedSchemeNameComparer();
+            similarSplittedSchemes.Sort(comparer);
+
+            int suffix = 0;
+            string number = "";
+            string newNumber = "";
+            if (similarSplittedSchemes.Count > 0)
+            {
+                // Only the last item after sorting sets the prefix. If its suffix is empty, suffix
+                // stays 0 and its whole name becomes the prefix: "Plan_x" gives "Plan_x0".
+                Tuple<string, string> itemGreatest = similarSplittedSchemes.Last();
+                number = itemGreatest.Item1;
+                int i;
+                if (Int32.TryParse(itemGreatest.Item2, out i))
+                {
+                    suffix = i + 1;
+                }
+            }
+            else
+            {
+                // With no longer names sharing the original as a prefix, "Plan" gives "Plan_0".
+                number = schemeNameOrig + "_";
+            }
+
+            newNumber = number + suffix.ToString();
+
+            // Probing upward guarantees that the returned name is not in existingTemplates.
+            while (existingTemplates.Contains(newNumber))
+            {
+                suffix++;
+                newNumber = number + suffix.ToString();
+            }
+
+            m_logger.LogInfo(MethodInfo.GetCurrentMethod(), "Exit method, return '{0}'", newNumber);
+            return newNumber;
+        }
+
+        private List<string> FindSimilarSchemes(string schemeName, List<string> allSchemes)
+        {
+            List<string> similarSchemes = new List<string>();
+
+            foreach (string item in allSchemes)
+            {
+                // Keeps only strict prefix matches, so the original name itself is excluded.
+                // IndexOf here is culture-sensitive and case-sensitive.
+                if (schemeName != null && item != null && schemeName != item && item.IndexOf(schemeName) == 0)
+                {
+                    similarSchemes.Add(item);
+                }
+            }
+            return similarSchemes;
+        }
+
+        private Tuple<string, string> SplitSchemeName(string schemeName)
+        {
+            string str1 = null;
+            string str2 = null;
+
+            // The pattern is anchored to the end, so it matches only the trailing run of digits:
+            // "Plan_12" splits into "Plan_" and "12".
+            var reg = Regex.Matches(schemeName, @"\d+$", RegexOptions.IgnoreCase);
+            if (reg.Count > 0)
+            {
+                str2 = reg[reg.Count - 1].Value;
+                str1 = schemeName.Substring(0, schemeName.Length - str2.Length);
+            }
+            else
+            {
+                str1 = schemeName;
+                str2 = "";
+            }
+
+            return new Tuple<string, string>(str1, str2);
+        }
+
+        private class SplittedSchemeNameComparer : IComparer<Tuple<string, string>>
+        {
+            public int Compare(Tuple<string, string> x, Tuple<string, string> y)
+            {
+                // Suffixes are compared as culture-aware text, not as numbers, so "9" sorts after
+                // "10". The loop at the end still skips any name already taken.
+                return String.Compare(x.Item2, y.Item2);
+            }
+        }
+    }
+}
