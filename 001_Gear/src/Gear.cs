@@ -33,8 +33,7 @@ namespace Gear
 
                 var dlg = new dlgGear();
                 {
-                    // The dialog receives copies of the strings, so changes made in the dialog do
-                    // not flow back through these ref parameters.
+                    // The dialog receives copies of the strings; they are passed back below.
                     dlg.xmlParameter = xmlParameter;
                     dlg.xmlLayout = xmlLayout;
                     dlg.xmlGeometry = xmlGeometry;
@@ -42,9 +41,13 @@ namespace Gear
                 }
 
                 dlg.ShowDialog();
-                // The result is read before Dispose, since the dialog's fields are not used
-                // afterwards.
+                // The results are read before Dispose: after OK the edited strings, after Cancel
+                // the strings as they came.
                 bool ret = dlg.B_RetVal;
+                xmlParameter = dlg.xmlParameter;
+                xmlLayout = dlg.xmlLayout;
+                xmlGeometry = dlg.xmlGeometry;
+                S_Error = dlg.S_Error;
                 dlg.Dispose();
 
                 return ret;
