@@ -83,7 +83,7 @@ namespace EldaTo
         /// <summary>
         /// Names of the template table columns
         /// </summary>
-        public readonly string[] COLUMN_NAMES = new string[]
+        public static readonly string[] COLUMN_NAMES = new string[]
         {
             "unique_index", "scheme_name", "scheme_is_user_tech_name", "scheme_number_of_cuts", "scheme_wire_type",
             "scheme_wire_dia", "scheme_feedrate", "scheme_mat_type", "scheme_height", "scheme_base_value_01",
@@ -329,6 +329,9 @@ namespace EldaTo
             // Replaces this column's filter text cell with a drop-down of the values found in the
             // scheme rows.
             m_dataView.Rows[0].Cells[col] = comboBoxCell;
+            // Mono inserts the assigned cell instead of replacing it; the old one, now one column
+            // to the right, is removed.
+            if (m_dataView.Rows[0].Cells.Count > m_dataView.ColumnCount) m_dataView.Rows[0].Cells.RemoveAt(col + 1);
             comboBoxCell.ValueType = typeof(string);
             comboBoxCell.Style.BackColor = Color.LightBlue;
             comboBoxCell.Style.SelectionBackColor = Color.LightBlue;
@@ -904,6 +907,8 @@ namespace EldaTo
             {
                 m_dataView.SelectedRows[0].ContextMenuStrip = this.contextMenuStrip1;
             }
+            // Mono shows no row menus, so the grid carries the selected row's menu too.
+            m_dataView.ContextMenuStrip = m_dataView.SelectedRows.Count == 1 ? m_dataView.SelectedRows[0].ContextMenuStrip : null;
 
             m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Exit method");
         }
@@ -2495,7 +2500,7 @@ namespace EldaTo
             bool ok_state = false;
 
             // Save schemes is automatically done in mode SAVE
-            if (my_EldaTo.mode == ActivationMode.SAVE)
+            if (my_EldaTo.IsActivationModeSave())
             {
                 // Save mode: OK stores row 0, and a successful save closes the dialog.
                 ok_state = DataGridView_Save(m_dataView.Rows[0]);
@@ -2833,6 +2838,8 @@ namespace EldaTo
                                 int newRowIndex = m_dataView.Rows.Count - 1;
                                 if (newRowIndex > 0)
                                 {
+                                    // Mono keeps the old selection beside the new one, so it is cleared first.
+                                    m_dataView.ClearSelection();
                                     m_dataView.Rows[newRowIndex].Selected = true;
                                     m_dataView.SelectedRows[0].ReadOnly = false;
                                     m_modifiedRow = m_dataView.SelectedRows[0].Index;
@@ -3653,6 +3660,8 @@ namespace EldaTo
 
             // Replacing the cell drops its value, so the value is set again on the next line.
             m_dataView["scheme_wire_type", rowIndex] = comboBoxCell;
+            // As in Format_Filter_Combobox: under Mono the old cell is removed.
+            if (m_dataView.Rows[rowIndex].Cells.Count > m_dataView.ColumnCount) m_dataView.Rows[rowIndex].Cells.RemoveAt(m_dataView.Columns["scheme_wire_type"].Index + 1);
             m_dataView["scheme_wire_type", rowIndex].Value = val;
         }
 

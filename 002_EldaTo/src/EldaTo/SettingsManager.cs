@@ -6,6 +6,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Xml;
 using System.IO;
+using System.Linq;
 
 namespace EldaTo
 {
@@ -248,8 +249,9 @@ namespace EldaTo
                     if (collection != null)
                     {
                         // Walks columns in display order, not collection order, so the rewritten
-                        // file keeps the order the user arranged the columns in.
-                        for (DataGridViewColumn col = cols.GetFirstColumn(DataGridViewElementStates.None); col != null; col = cols.GetNextColumn(col, DataGridViewElementStates.None, DataGridViewElementStates.None))
+                        // file keeps the order the user arranged the columns in. (Sorted here,
+                        // since Mono's GetFirstColumn(None) finds no column.)
+                        foreach (DataGridViewColumn col in cols.Cast<DataGridViewColumn>().OrderBy(c => c.DisplayIndex))
                         {
                             if (dict_column_state.ContainsKey(col.Name))
                             {
