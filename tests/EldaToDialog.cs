@@ -121,11 +121,16 @@ namespace Tests
         /// </summary>
         public static ContextMenuStrip Menu(DataGridView grid, int row, string item)
         {
-            grid.ClearSelection();
-            grid.Rows[row].Selected = true;
+            Select(grid, row);
             ContextMenuStrip menu = grid.Rows[row].ContextMenuStrip;
             menu.Items[item].PerformClick();
             return menu;
+        }
+
+        public static void Select(DataGridView grid, int row)
+        {
+            grid.ClearSelection();
+            grid.Rows[row].Selected = true;
         }
 
         public static string[] Column(DataGridView grid, string name)
