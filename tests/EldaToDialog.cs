@@ -70,39 +70,21 @@ namespace Tests
             elda.InitValues(Database, "tech_scheme_standard", "std_standard", MachineModel, Settings, Layout,
                             MessagePath, "EldaTo", Language, Units);
 
-            Exception failure = null;
-            EventHandler idle = null;
-            idle = (s, e) =>
+            ShownForm.Work<EldaTo.Form1>(() =>
             {
-                var form = Application.OpenForms.OfType<EldaTo.Form1>().FirstOrDefault();
-                if (form == null || !form.Visible)
-                    return;
-                Application.Idle -= idle;
-                // A failing assertion closes the dialog and is thrown after it
-                try
+                if (PocketTechName == "")
                 {
-                    whileOpen?.Invoke(elda);
-                    act(form, Grid(form));
+                    elda.Activate(ref State, ref Scheme, mode, ref UserTechName, diameter, height, 0.0, material, wire, 10000, 1000, colorFilter, tolerance);
                 }
-                catch (Exception ex)
+                else
                 {
-                    failure = ex;
+                    elda.ActivateACVision(ref State, ref Scheme, mode, ref UserTechName, ref PocketTechName, diameter, height, 0.0, material, wire, 10000, 1000, colorFilter, tolerance);
                 }
-                if (!form.IsDisposed && form.Visible)
-                    form.Close();
-            };
-            Application.Idle += idle;
-
-            if (PocketTechName == "")
+            }, form =>
             {
-                elda.Activate(ref State, ref Scheme, mode, ref UserTechName, diameter, height, 0.0, material, wire, 10000, 1000, colorFilter, tolerance);
-            }
-            else
-            {
-                elda.ActivateACVision(ref State, ref Scheme, mode, ref UserTechName, ref PocketTechName, diameter, height, 0.0, material, wire, 10000, 1000, colorFilter, tolerance);
-            }
-            if (failure != null)
-                throw new Xunit.Sdk.XunitException("In the dialog: " + failure);
+                whileOpen?.Invoke(elda);
+                act(form, Grid(form));
+            });
             return elda;
         }
 

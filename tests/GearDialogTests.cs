@@ -15,22 +15,18 @@ namespace Tests
         /// </summary>
         private static bool UserInterface(Action<Gear.dlgGear> act, out string xmlParameter, out string xmlLayout, out string xmlGeometry, out string error)
         {
-            EventHandler idle = null;
-            idle = (s, e) =>
-            {
-                var dlg = Application.OpenForms.OfType<Gear.dlgGear>().FirstOrDefault();
-                if (dlg == null || !dlg.Visible)
-                    return;
-                Application.Idle -= idle;
-                act(dlg);
-            };
-            Application.Idle += idle;
-
             xmlParameter = ExampleParameters;
             xmlLayout = "<Layout x=\"40\" y=\"30\" width=\"700\" height=\"420\" />";
             xmlGeometry = "";
             error = "";
-            return new Gear.Gear().UserInterface2(AppDomain.CurrentDomain.BaseDirectory, "US", ref xmlParameter, ref xmlLayout, ref xmlGeometry, ref error);
+            string p = xmlParameter, l = xmlLayout, g = xmlGeometry, err = error;
+            bool ok = false;
+            ShownForm.Work(() => ok = new Gear.Gear().UserInterface2(AppDomain.CurrentDomain.BaseDirectory, "US", ref p, ref l, ref g, ref err), act);
+            xmlParameter = p;
+            xmlLayout = l;
+            xmlGeometry = g;
+            error = err;
+            return ok;
         }
 
         private static T Find<T>(Form dlg, string name) where T : Control

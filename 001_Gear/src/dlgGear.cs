@@ -95,17 +95,16 @@ namespace Gear
                 gearcal.ParaCal("");
 
                 var gear = new gears_obj();
+                m_xmlGeometryNew = "";
                 if (gearcal.GearGeoCal(ref gear, 0) && gearcal.GearDrawEntities(ref gear))
                 {
                     m_Gear = gear;
-                    m_xmlGeometryNew = "";
                     gearcal.XmlGeometrySave(ref gear, ref m_xmlGeometryNew);
                     m_ErrorNew = "";
                 }
                 else
                 {
                     m_Gear = null;
-                    m_xmlGeometryNew = "";
                     m_ErrorNew = gearcal.ValGetStdStr("errval") + ": " + gearcal.ValGetStdStr("errdes");
                 }
                 gearcal.XmlParameterSave(ref m_xmlParameterNew);
