@@ -109,8 +109,24 @@ namespace Tests
             return menu;
         }
 
+        /// <summary>
+        /// Edits a cell as typing does: makes it current, puts the text into its editor and
+        /// leaves it for the row's scheme_name cell
+        /// </summary>
+        public static void Type(DataGridView grid, string column, int row, string text)
+        {
+            grid.CurrentCell = grid[column, row];
+            grid.BeginEdit(false);
+            grid.EditingControl.Text = text;
+            grid.CurrentCell = grid["scheme_name", row];
+        }
+
+        /// <summary>
+        /// Selects a row; as a click does, it first leaves the current cell
+        /// </summary>
         public static void Select(DataGridView grid, int row)
         {
+            grid.CurrentCell = null;
             grid.ClearSelection();
             grid.Rows[row].Selected = true;
         }

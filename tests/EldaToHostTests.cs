@@ -58,6 +58,7 @@ namespace Tests
                 db.Run(1, (form, grid) =>
                 {
                     cuts = grid["scheme_number_of_cuts", 0].Value;
+                    EldaToDialog.Type(grid, "scheme_number_of_cuts", 0, "5");
                     EldaToDialog.Click(form, "button_ok");
                 }, diameter: "0.300", height: "25.000", material: "Alu", wire: "Coated");
 
@@ -69,6 +70,7 @@ namespace Tests
                 Assert.Equal("Coated_2_0.300_Alu_25.000", row["scheme_name"]);
                 Assert.Equal("OEM_HARD", row["scheme_is_user_tech_name"]);
                 Assert.Equal("POCKET", row["scheme_extra_str_01"]);
+                Assert.Equal(5, row["scheme_number_of_cuts"]);
             }
         }
 
@@ -79,9 +81,10 @@ namespace Tests
             {
                 db.UseSettings("settings_acvision.xml");
                 string[] wires = null;
-                bool defReadOnly = false;
+                bool defReadOnly = false, infoShown = false;
                 db.Run(0, (form, grid) =>
                 {
+                    infoShown = form.ClientRectangle.Contains(form.Controls.Find("button_info", true).Single().Bounds);
                     // FINE is no technology of the machine's table: its wire can be chosen
                     wires = ((DataGridViewComboBoxCell)grid["scheme_wire_type", 2]).Items.Cast<string>().ToArray();
                     defReadOnly = ((DataGridViewComboBoxCell)grid["scheme_wire_type", 3]).Items.Count == 1;
@@ -91,6 +94,7 @@ namespace Tests
 
                 Assert.Equal(new[] { "Brass", "Coated" }, wires);
                 Assert.True(defReadOnly);
+                Assert.True(infoShown);
                 Assert.Equal(0, db.State);
                 Assert.Equal("Coated_3_0.300_Alu_20.500", db.Scheme);
                 Assert.Equal("DEF", db.UserTechName);

@@ -18,9 +18,10 @@ namespace Tests
             using (var db = new EldaToDialog { Units = units })
             {
                 string[] names = null, diameters = null, heights = null, wires = null;
-                bool filterRow = false, cellsInPlace = false;
+                bool filterRow = false, cellsInPlace = false, infoShown = false;
                 db.Run(0, (form, grid) =>
                 {
+                    infoShown = form.ClientRectangle.Contains(form.Controls.Find("button_info", true).Single().Bounds);
                     names = EldaToDialog.Column(grid, "scheme_name");
                     diameters = EldaToDialog.Column(grid, "scheme_wire_dia");
                     heights = EldaToDialog.Column(grid, "scheme_height");
@@ -36,6 +37,7 @@ namespace Tests
                 Assert.Equal(new[] { "Brass", "Brass", "Coated" }, wires);
                 Assert.True(filterRow);
                 Assert.True(cellsInPlace);
+                Assert.True(infoShown);
                 Assert.Equal(1, db.State);
             }
         }
@@ -83,6 +85,8 @@ namespace Tests
                 {
                     name = (string)grid["scheme_name", 0].Value;
                     feed = Convert.ToString(grid["scheme_feedrate", 0].Value, System.Globalization.CultureInfo.InvariantCulture);
+                    // Leaving the name cell, which was in edit mode before row 0 was filled, keeps the name
+                    EldaToDialog.Type(grid, "scheme_comment", 0, "Typed");
                     EldaToDialog.Click(form, "button_ok");
                 }, diameter: "0.300", height: "30.000", material: "Copper");
 
@@ -95,7 +99,21 @@ namespace Tests
                 Assert.Equal("FINE", row["scheme_is_user_tech_name"]);
                 Assert.Equal(5, row["scheme_number_of_cuts"]);
                 Assert.Equal("30.000", row["scheme_height"]);
+                Assert.Equal("Typed", row["scheme_comment"]);
                 Assert.Equal(Color.LightGray.ToArgb() & 0xffffff, row["scheme_colour"]);
+            }
+        }
+
+        [Fact]
+        public void Save_TemplateWithTheGeneratedNameIsNotListed()
+        {
+            using (var db = new EldaToDialog { UserTechName = "FINE" })
+            {
+                db.Sql("UPDATE tech_scheme_standard SET scheme_name = 'Brass_5_0.300_Copper_30.000' WHERE unique_index = 2");
+                string[] names = null;
+                db.Run(1, (form, grid) => names = EldaToDialog.Column(grid, "scheme_name"), diameter: "0.300", height: "30.000", material: "Copper");
+
+                Assert.Equal(new[] { "Brass_3_0.250_Steel_20.000", "Coated_3_0.300_Alu_20.500" }, names);
             }
         }
 
@@ -104,18 +122,23 @@ namespace Tests
         {
             using (var db = new EldaToDialog())
             {
+                string shown = null;
                 db.Run(0, (form, grid) =>
                 {
                     ContextMenuStrip menu = EldaToDialog.Menu(grid, 2, "modifyToolStripMenuItem");
                     grid["scheme_comment", 2].Value = "Kept's";
                     grid["scheme_name", 2].Value = "Renamed";
+                    EldaToDialog.Type(grid, "scheme_height", 2, "0.9 in");
+                    shown = (string)grid["scheme_height", 2].Value;
                     menu.Items["saveToolStripMenuItem"].PerformClick();
                 });
+
+                Assert.Equal("22.860", shown);
 
                 var row = db.Sql("SELECT * FROM tech_scheme_standard WHERE unique_index = 2").Rows[0];
                 Assert.Equal("Renamed", row["scheme_name"]);
                 Assert.Equal("Kept's", row["scheme_comment"]);
-                Assert.Equal("40.000", row["scheme_height"]);
+                Assert.Equal("22.860", row["scheme_height"]);
                 Assert.Equal(65280, row["scheme_colour"]);
                 Assert.Equal(0, row["scheme_colour_transparency"]);
             }

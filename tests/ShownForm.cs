@@ -9,11 +9,21 @@ namespace Tests
         /// <summary>
         /// Calls open, which shows a form of type T and returns when it closes; act works the form
         /// once it is shown, and what act leaves open is closed. A failing assertion in act closes
-        /// the form and is thrown after it.
+        /// the form and is thrown after it, and so does a message box shown meanwhile, which is closed.
         /// </summary>
         public static void Work<T>(Action open, Action<T> act) where T : Form
         {
             Exception failure = null;
+            string messageBox = null;
+            EventHandler answer = (s, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                if (box != null)
+                {
+                    messageBox = messageBox ?? box.Text;
+                    box.Close();
+                }
+            };
             EventHandler idle = null;
             idle = (s, e) =>
             {
@@ -21,6 +31,7 @@ namespace Tests
                 if (form == null || !form.Visible)
                     return;
                 Application.Idle -= idle;
+                Application.Idle += answer;
                 try
                 {
                     act(form);
@@ -31,6 +42,9 @@ namespace Tests
                 }
                 if (!form.IsDisposed && form.Visible)
                     form.Close();
+                Application.Idle -= answer;
+                if (failure == null && messageBox != null)
+                    failure = new Exception("A message box was shown: " + messageBox);
             };
             Application.Idle += idle;
 

@@ -695,8 +695,9 @@ namespace EldaTo
 
             bool cancelEvent = false;
 
-            // Empty content is allowed (will be corrected automatically)
-            if (e.FormattedValue == null || (string )e.FormattedValue == "")
+            // Empty content is allowed (will be corrected automatically). Mono passes an int
+            // cell's parsed value (an Int32) here, .NET its text, hence Convert.ToString.
+            if (e.FormattedValue == null || Convert.ToString(e.FormattedValue) == "")
             {
                 cancelEvent = false;
             }
@@ -734,7 +735,7 @@ namespace EldaTo
                 m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Cell type 'Int32'");
                 
                 int val;
-                if ((e.FormattedValue != null && (string)e.FormattedValue != "" && !Int32.TryParse((string)e.FormattedValue, out val)))
+                if ((e.FormattedValue != null && Convert.ToString(e.FormattedValue) != "" && !Int32.TryParse(Convert.ToString(e.FormattedValue), out val)))
                 {
                     m_logger.LogWarning(MethodBase.GetCurrentMethod(), "Input (Int32) parsing error, input not allowed");
                     MessageBox.Show(m_messageManager.GetTranslation("ID_warning_input_not_allowed", "Input not allowed") + ": '" +
@@ -774,6 +775,9 @@ namespace EldaTo
                     // "12.346".
                     valParsed = Math.Round(valParsed, 3);
                     m_dataView[e.ColumnIndex, e.RowIndex].Value = string.Format(m_formatProvider, "{0:0.000}", valParsed);
+                    // Mono assigns the typed text to the cell after this handler, so
+                    // DataGridView_CellEndEdit sets the converted text again.
+                    m_dataView[e.ColumnIndex, e.RowIndex].Tag = m_dataView[e.ColumnIndex, e.RowIndex].Value;
                     saveToolStripMenuItem.Visible = true;
                     m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Parse result: {0}", m_dataView[e.ColumnIndex, e.RowIndex].Value);
                 }
@@ -789,6 +793,25 @@ namespace EldaTo
             }
 
             e.Cancel = cancelEvent;
+
+            m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Exit method");
+        }
+
+        /// <summary>
+        /// Sets the text converted by DataGridView_CellValidating again once the edit has ended
+        /// </summary>
+        /// <param name="sender">The source of the event</param>
+        /// <param name="e">Event arguments</param>
+        private void DataGridView_CellEndEdit(object sender, DataGridViewCellEventArgs e)
+        {
+            m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Enter method, e.RowIndex = {0}, e.ColumnIndex = {1}", e.RowIndex, e.ColumnIndex);
+
+            DataGridViewCell cell = m_dataView[e.ColumnIndex, e.RowIndex];
+            if (cell.Tag != null)
+            {
+                cell.Value = cell.Tag;
+                cell.Tag = null;
+            }
 
             m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Exit method");
         }
@@ -1029,6 +1052,7 @@ namespace EldaTo
             m_dataView.CurrentCellDirtyStateChanged -= new EventHandler(DataGridView_CurrentCellDirtyStateChanged);
             m_dataView.CellMouseDoubleClick -= new DataGridViewCellMouseEventHandler(DataGridView_CellMouseDoubleClick);
             m_dataView.CellValidating -= new DataGridViewCellValidatingEventHandler(DataGridView_CellValidating);
+            m_dataView.CellEndEdit -= new DataGridViewCellEventHandler(DataGridView_CellEndEdit);
             m_dataView.DataError -= new DataGridViewDataErrorEventHandler(dataGridView_DataError);
             m_dataView.SortCompare -= new DataGridViewSortCompareEventHandler(dataGridView_SortCompare);
             m_dataView.ColumnDisplayIndexChanged -= new DataGridViewColumnEventHandler(dataGridView_ColumnDisplayIndexChanged);
@@ -1040,6 +1064,7 @@ namespace EldaTo
             m_dataView.CurrentCellDirtyStateChanged += new EventHandler(DataGridView_CurrentCellDirtyStateChanged);
             m_dataView.CellMouseDoubleClick += new DataGridViewCellMouseEventHandler(DataGridView_CellMouseDoubleClick);
             m_dataView.CellValidating += new DataGridViewCellValidatingEventHandler(DataGridView_CellValidating);
+            m_dataView.CellEndEdit += new DataGridViewCellEventHandler(DataGridView_CellEndEdit);
             m_dataView.SortCompare += new DataGridViewSortCompareEventHandler(dataGridView_SortCompare);
             m_dataView.DataError += new DataGridViewDataErrorEventHandler(dataGridView_DataError);
             m_dataView.ColumnDisplayIndexChanged += new DataGridViewColumnEventHandler(dataGridView_ColumnDisplayIndexChanged);
@@ -1209,10 +1234,10 @@ namespace EldaTo
                             DataTable dtLoadTemplates = LoadTechTemplates(sh);
                             foreach (DataRow row in dtLoadTemplates.Rows)
                             {
-                                // Relies on scheme_name being at position 1 of the selected
+                                // Found by name, since the settings file orders the selected
                                 // columns. A template with the generated name lends its colour to
                                 // row 0 instead of being listed.
-                                if ((string)row[1] == newScheme) // scheme name
+                                if ((string)row["scheme_name"] == newScheme)
                                 {
                                     Color color = GetColor(row);
                                     DataGridView_SetColorCell(color, 0, true);
@@ -1233,6 +1258,9 @@ namespace EldaTo
                             {
                                 cell.Style.Alignment = DataGridViewContentAlignment.MiddleLeft;
                             }
+                            // Mono began editing cell (0,0) when row 0 was added; its editor still
+                            // holds the empty text, which leaving the cell would commit.
+                            m_dataView.RefreshEdit();
                         }
 
                         m_Conn.Close();
