@@ -59,11 +59,12 @@ namespace Tests
 
         /// <summary>
         /// Opens the dialog through Activate (or ActivateACVision with a pocket technology); act
-        /// works it once it is shown, and what act leaves open is closed.
+        /// works it once it is shown, and what act leaves open is closed; answers are given, in order,
+        /// to the message boxes it shows.
         /// </summary>
         public EldaTo.EldaTo Run(int mode, Action<EldaTo.Form1, DataGridView> act, string diameter = "", string height = "",
                                  int colorFilter = unchecked((int)0xff000000), double tolerance = 0, string material = "Steel",
-                                 string wire = "Brass", Action<EldaTo.EldaTo> whileOpen = null)
+                                 string wire = "Brass", Action<EldaTo.EldaTo> whileOpen = null, DialogResult[] answers = null)
         {
             var elda = new EldaTo.EldaTo();
             elda.SetupLoggerPaths(Folder, "EldaTo");
@@ -84,7 +85,7 @@ namespace Tests
             {
                 whileOpen?.Invoke(elda);
                 act(form, Grid(form));
-            });
+            }, answers ?? new DialogResult[0]);
             return elda;
         }
 

@@ -49,6 +49,27 @@ namespace Tests
         }
 
         [Fact]
+        public void Load_OkWithoutASelectedTemplateKeepsTheDialogAndReturnsNothing()
+        {
+            using (var db = new EldaToDialog())
+            {
+                bool open = false;
+                db.Run(0, (form, grid) =>
+                {
+                    grid.CurrentCell = null;
+                    grid.ClearSelection();
+                    EldaToDialog.Click(form, "button_ok");
+                    open = form.Visible;
+                    // then closed, as by the window's close box
+                });
+
+                Assert.True(open);
+                Assert.Equal(1, db.State);
+                Assert.Equal("", db.Scheme);
+            }
+        }
+
+        [Fact]
         public void AcVisionSave_ResolvesOemAndPocketTechnologyAndInserts()
         {
             using (var db = new EldaToDialog { UserTechName = "OEM_HARD", PocketTechName = "POCKET" })

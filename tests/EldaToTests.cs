@@ -1,7 +1,9 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using Xunit;
@@ -62,16 +64,27 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(0.5, new[] { "Brass_3_0.250_Steel_20.000", "Coated_3_0.300_Alu_20.500" })]
-        [InlineData(0.1, new string[0])]
-        public void Search_HeightToleranceKeepsTheRange(double tolerance, string[] expected)
+        [InlineData(0.5, "", new[] { "Brass_3_0.250_Steel_20.000", "Coated_3_0.300_Alu_20.500" })]
+        [InlineData(0.1, "", new string[0])]
+        // The host's culture writes a decimal comma
+        [InlineData(0.5, "de-DE", new[] { "Brass_3_0.250_Steel_20.000", "Coated_3_0.300_Alu_20.500" })]
+        public void Search_HeightToleranceKeepsTheRange(double tolerance, string culture, string[] expected)
         {
-            using (var db = new EldaToDialog())
+            CultureInfo before = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo(culture);
+            try
             {
-                string[] names = null;
-                db.Run(2, (form, grid) => names = EldaToDialog.Column(grid, "scheme_name"), height: "20.2", tolerance: tolerance);
+                using (var db = new EldaToDialog())
+                {
+                    string[] names = null;
+                    db.Run(2, (form, grid) => names = EldaToDialog.Column(grid, "scheme_name"), height: "20.2", tolerance: tolerance);
 
-                Assert.Equal(expected, names);
+                    Assert.Equal(expected, names);
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = before;
             }
         }
 
@@ -141,6 +154,33 @@ namespace Tests
                 Assert.Equal("22.860", row["scheme_height"]);
                 Assert.Equal(65280, row["scheme_colour"]);
                 Assert.Equal(0, row["scheme_colour_transparency"]);
+            }
+        }
+
+        [Fact]
+        public void Modify_CancelAtTheSavePromptKeepsTheDialogAndTheEdit()
+        {
+            using (var db = new EldaToDialog())
+            {
+                bool openAfterClose = false;
+                string afterRefresh = null;
+                db.Run(0, (form, grid) =>
+                {
+                    EldaToDialog.Menu(grid, 2, "modifyToolStripMenuItem");
+                    grid["scheme_comment", 2].Value = "Pending";
+                    // Closed as by the window's close box, then refreshed: Cancel to both prompts
+                    form.Close();
+                    openAfterClose = form.Visible;
+                    EldaToDialog.Click(form, "button_refresh");
+                    afterRefresh = (string)grid["scheme_comment", 2].Value;
+                    // No drops the edit
+                    form.Close();
+                }, answers: new[] { DialogResult.Cancel, DialogResult.Cancel, DialogResult.No });
+
+                Assert.True(openAfterClose);
+                Assert.Equal("Pending", afterRefresh);
+                Assert.Equal(1, db.State);
+                Assert.Equal("", db.Sql("SELECT scheme_comment FROM tech_scheme_standard WHERE unique_index = 2").Rows[0][0]);
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -8,17 +9,23 @@ namespace Tests
     {
         /// <summary>
         /// Calls open, which shows a form of type T and returns when it closes; act works the form
-        /// once it is shown, and what act leaves open is closed. A failing assertion in act closes
-        /// the form and is thrown after it, and so does a message box shown meanwhile, which is closed.
+        /// once it is shown, and what act leaves open is closed (or, failing, disposed). A failing
+        /// assertion in act closes the form and is thrown after it, and so does a message box shown
+        /// meanwhile, which is closed, unless answers still holds an answer for it.
         /// </summary>
-        public static void Work<T>(Action open, Action<T> act) where T : Form
+        public static void Work<T>(Action open, Action<T> act, params DialogResult[] answers) where T : Form
         {
             Exception failure = null;
             string messageBox = null;
+            var expected = new Queue<DialogResult>(answers);
             EventHandler answer = (s, e) =>
             {
                 Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
-                if (box != null)
+                if (box != null && expected.Count > 0)
+                {
+                    box.DialogResult = expected.Dequeue();
+                }
+                else if (box != null)
                 {
                     messageBox = messageBox ?? box.Text;
                     box.Close();
@@ -42,9 +49,16 @@ namespace Tests
                 }
                 if (!form.IsDisposed && form.Visible)
                     form.Close();
+                if (!form.IsDisposed && form.Visible)
+                {
+                    failure = failure ?? new Exception("The form did not close");
+                    form.Dispose();
+                }
                 Application.Idle -= answer;
                 if (failure == null && messageBox != null)
                     failure = new Exception("A message box was shown: " + messageBox);
+                if (failure == null && expected.Count > 0)
+                    failure = new Exception("Message boxes not shown: " + expected.Count);
             };
             Application.Idle += idle;
 

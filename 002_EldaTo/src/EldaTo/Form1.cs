@@ -239,8 +239,11 @@ namespace EldaTo
                     {
                         // Setting Checked raises CheckButton_height_CheckedChanged, which reloads
                         // only if form_init is already true. The load further down runs in either
-                        // case.
-                        textBox_height_tolerance.Text = string.Format("{0} mm", my_EldaTo.height_tolerance);
+                        // case. The text is written as textBox_height_tolerance_Validated writes
+                        // it, so that CheckHeightsTolerance reads it back whatever the culture
+                        // and unit.
+                        textBox_height_tolerance.Text = string.Format(m_formatProvider, "{0} {1}", my_EldaTo.height_tolerance,
+                                                                      UserInput.LengthUnitToString(m_unitConverter.GetCurrentUnit()));
                         checkButton_height.Checked = true;
                         hasHeightTolerance = true;
                     }
@@ -1631,10 +1634,10 @@ namespace EldaTo
         {
             m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Enter method, scheme_name = {0}, unique_index = {1}", scheme_name, unique_index);
 
-            // A clash means exactly one row with that name. When unique_index is given, that row
-            // doesn't count if it is the scheme itself. Example: editing index 7 named "A" finds
-            // index 7, so there is no clash; finding index 9 is a clash. On a query error the
-            // message is shown and false is returned.
+            // A clash means at least one row with that name. When unique_index is given and there
+            // is exactly one, that row doesn't count if it is the scheme itself. Example: editing
+            // index 7 named "A" finds index 7, so there is no clash; finding index 9, or both, is
+            // a clash. On a query error the message is shown and false is returned.
             bool bExists = false;
             try
             {
@@ -1659,7 +1662,7 @@ namespace EldaTo
                         bExists = true;
                     }
                 }
-                else if (rowCount == 1)
+                else if (rowCount >= 1)
                 {
                     bExists = true;
                 }
@@ -2370,9 +2373,9 @@ namespace EldaTo
                              e.RowIndex, e.ColumnIndex, m_modifiedRow, my_EldaTo.mode);
 
             bool result = false;
-            // While a row is under edit, a double click in the colour column opens the colour
-            // dialog.
-            if (m_modifiedRow >= 0 && e.ColumnIndex == m_colorColumn) // select new color
+            // While a row is under edit, a double click on a cell of the colour column (not its
+            // header, row -1) opens the colour dialog.
+            if (m_modifiedRow >= 0 && e.RowIndex >= 0 && e.ColumnIndex == m_colorColumn) // select new color
             {
                 result = true;
             }
@@ -2687,7 +2690,8 @@ namespace EldaTo
             // Save changed schemes
             if (m_modifiedRowIndex != -1)
             {
-                // The answer from RequestSaving doesn't stop the dialog from closing.
+                // The answer from RequestSaving doesn't stop Close(); while the edit is still
+                // pending, Form1_FormClosing asks again and Cancel there keeps the dialog open.
                 RequestSaving();
             }
 
@@ -2822,6 +2826,8 @@ namespace EldaTo
             }
             else
             {
+                // No row is under edit any more; save mode keeps row 0.
+                m_modifiedRow = -1;
                 DataGridView_LoadSchemes();
             }
 
@@ -2938,8 +2944,8 @@ namespace EldaTo
                                                                m_messageManager.GetTranslation("ID_title_warning", "Warning"),
                                                                MessageBoxButtons.YesNoCancel);
                 m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Message box closed with '{0}'", openNewDlgYesNo.ToString());
-                // Only Yes saves. No and Cancel both return true without saving and leave
-                // m_modifiedRowIndex set, so a later close asks again.
+                // Only Yes saves. No returns true without saving and leaves m_modifiedRowIndex
+                // set, so a later close asks again. Cancel returns false, as a failed save does.
                 if (openNewDlgYesNo == DialogResult.Yes)
                 {
                     row = FindRowByUniqueIndex(m_modifiedRowIndex);
@@ -2948,7 +2954,7 @@ namespace EldaTo
                         result = true;
                     }
                 }
-                else
+                else if (openNewDlgYesNo == DialogResult.No)
                 {
                     result = true;
                 }
@@ -2987,9 +2993,13 @@ namespace EldaTo
             if (m_modifiedRowIndex != -1)
             {
                 // Runs for every way of closing, so a pending edit is offered for saving here too.
-                // The layout is stored only if the load succeeded, since the manager exists only
-                // then.
-                RequestSaving();
+                // Cancel, or a failed save, keeps the dialog open without a result. The layout is
+                // stored only if the load succeeded, since the manager exists only then.
+                if (!RequestSaving())
+                {
+                    e.Cancel = true;
+                    DialogResult = DialogResult.None;
+                }
             }
 
             if (m_layoutManager != null)
@@ -3092,12 +3102,18 @@ namespace EldaTo
         private void textBox_height_tolerance_Validated(object sender, EventArgs e)
         {
             // Rewrites the box with two decimals and the display unit, e.g. 0.5 as "0.50" followed
-            // by the unit text. The grid then reloads so the new range applies.
+            // by the unit text. After the user changed the text the grid then reloads so the new
+            // range applies; Mono also validates the box whenever the form closes, and a reload
+            // then would drop a pending edit before Form1_FormClosing offers to save it.
+            bool modified = textBox_height_tolerance.Modified;
             textBox_height_tolerance.Text = string.Format(m_formatProvider, 
                                                           "{0:0.00} {1}", 
                                                           my_EldaTo.height_tolerance, 
                                                           UserInput.LengthUnitToString(m_unitConverter.GetCurrentUnit()));
-            DataGridView_LoadSchemes();
+            if (modified)
+            {
+                DataGridView_LoadSchemes();
+            }
 
             m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Exit method");
         }
@@ -3210,8 +3226,8 @@ namespace EldaTo
             // Save changed schemes?
             if (m_modifiedRowIndex != -1)
             {
-                // Any answer except a failed save lets the refresh go on, which drops unsaved cell
-                // values.
+                // No lets the refresh go on, which drops unsaved cell values. Cancel or a failed
+                // save stops it.
                 ok = (RequestSaving());
             }
 
@@ -3966,7 +3982,7 @@ namespace EldaTo
             // button_save_defaults
             // 
             this.button_save_defaults.BackColor = System.Drawing.SystemColors.Menu;
-            this.button_save_defaults.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.button_save_defaults.DialogResult = System.Windows.Forms.DialogResult.None;
             this.button_save_defaults.FlatAppearance.BorderSize = 0;
             this.button_save_defaults.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
             this.button_save_defaults.Image = ((System.Drawing.Image)(resources.GetObject("button_save_defaults.Image")));
@@ -3994,7 +4010,7 @@ namespace EldaTo
             // button_ok
             // 
             this.button_ok.BackColor = System.Drawing.SystemColors.Menu;
-            this.button_ok.DialogResult = System.Windows.Forms.DialogResult.OK;
+            this.button_ok.DialogResult = System.Windows.Forms.DialogResult.None;
             this.button_ok.FlatAppearance.BorderSize = 0;
             this.button_ok.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
             this.button_ok.Image = ((System.Drawing.Image)(resources.GetObject("button_ok.Image")));
@@ -4008,7 +4024,7 @@ namespace EldaTo
             // button_refresh
             // 
             this.button_refresh.BackColor = System.Drawing.SystemColors.Menu;
-            this.button_refresh.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.button_refresh.DialogResult = System.Windows.Forms.DialogResult.None;
             this.button_refresh.FlatAppearance.BorderSize = 0;
             this.button_refresh.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
             this.button_refresh.Image = ((System.Drawing.Image)(resources.GetObject("button_refresh.Image")));

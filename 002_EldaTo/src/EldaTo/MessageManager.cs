@@ -77,7 +77,7 @@ namespace EldaTo {
                         XmlAttributeCollection attrs = node.Attributes;
                         if (attrs.Count > 0) {
                             // Идентификатор сообщения
-                            string id = attrs["IDN"].Value;
+                            string id = attrs["IDN"] != null ? attrs["IDN"].Value : "";
                             if (id != "") {
 
                                 // Тескт сообщения

@@ -108,8 +108,13 @@ namespace EldaTo
         {
             public int Compare(Tuple<string, string> x, Tuple<string, string> y)
             {
-                // Suffixes are compared as culture-aware text, not as numbers, so "9" sorts after
-                // "10". The loop at the end still skips any name already taken.
+                // Suffixes are compared as numbers, so "10" sorts after "9"; an empty suffix sorts
+                // first as text. The loop at the end still skips any name already taken.
+                int xNumber, yNumber;
+                if (Int32.TryParse(x.Item2, out xNumber) && Int32.TryParse(y.Item2, out yNumber))
+                {
+                    return xNumber.CompareTo(yNumber);
+                }
                 return String.Compare(x.Item2, y.Item2);
             }
         }
