@@ -149,11 +149,11 @@ namespace EldaTo
         /// <summary>
         /// The constructor for Form1 that initializes components and sets default values
         /// </summary>
-        /// <param name="teltavel">Reference to the main EldaTo class that contains configuration data</param>
+        /// <param name="eldaTo">Reference to the main EldaTo class that contains configuration data</param>
         /// <param name="logger">Reference to the file logger for recording application events</param>
-        public Form1(EldaTo teltavel, FileLogger logger)
+        public Form1(EldaTo eldaTo, FileLogger logger)
         {
-            my_EldaTo = teltavel;
+            my_EldaTo = eldaTo;
             m_logger = logger;
             InitializeComponent();
             // The unit is fixed for the lifetime of the dialog. Every scalable column is shown,
@@ -1086,7 +1086,7 @@ namespace EldaTo
         {
             m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Enter method");
 
-            bool loadSchemeSuccessful = false;
+            bool saveSchemeSuccessful = false;
 
             // Keeps CellValueChanged, CurrentCellDirtyStateChanged and CellValidating from
             // reacting to the values written while the grid is rebuilt. The two early returns
@@ -1115,15 +1115,15 @@ namespace EldaTo
                 }
             }
 
-            using (SQLiteConnection m_Conn = new SQLiteConnection("data source=" + my_EldaTo.source))
+            using (SQLiteConnection connection = new SQLiteConnection("data source=" + my_EldaTo.source))
             {
                 m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Open SQLiteConnection to {0}", my_EldaTo.source);
                 using (SQLiteCommand command = new SQLiteCommand())
                 {
                     try
                     {
-                        command.Connection = m_Conn;
-                        m_Conn.Open();
+                        command.Connection = connection;
+                        connection.Open();
 
                         // Exactly one matching technology row is required. If none is found and
                         // is_acvision is set, the pocket technology name is tried instead, and
@@ -1266,14 +1266,14 @@ namespace EldaTo
                             m_dataView.RefreshEdit();
                         }
 
-                        m_Conn.Close();
-                        loadSchemeSuccessful = true;
+                        connection.Close();
+                        saveSchemeSuccessful = true;
                     }
                     catch (Exception ex)
                     {
                         m_logger.LogException(MethodBase.GetCurrentMethod(), "Runtime exception: {0}", ex.Message);
                         m_logger.LogException(ex.StackTrace);
-                        m_Conn.Close();
+                        connection.Close();
                         string func = "DataGridView_SaveScheme";
                         MessageBox.Show(ex.Message + "\n\n" + m_DbMessage + "\nFunc: " + func, "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime exception"));
                     }
@@ -1282,8 +1282,8 @@ namespace EldaTo
 
             m_tableCreating = false;
 
-            m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Exit method, return '{0}'", loadSchemeSuccessful);
-            return loadSchemeSuccessful;
+            m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Exit method, return '{0}'", saveSchemeSuccessful);
+            return saveSchemeSuccessful;
         }
 
         /// <summary>
@@ -1321,7 +1321,7 @@ namespace EldaTo
                 }
             }
 
-            using (SQLiteConnection m_Conn = new SQLiteConnection("data source=" + my_EldaTo.source))
+            using (SQLiteConnection connection = new SQLiteConnection("data source=" + my_EldaTo.source))
             {
                  m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Open SQLiteConnection to {0}", my_EldaTo.source);
                 using (SQLiteCommand command = new SQLiteCommand())
@@ -1331,8 +1331,8 @@ namespace EldaTo
                     this.SuspendLayout();
                     try
                     {
-                        command.Connection = m_Conn;
-                        m_Conn.Open();
+                        command.Connection = connection;
+                        connection.Open();
 
                         SQLiteHelper sh = new SQLiteHelper(command);
                         DataTable table = LoadTechTemplates(sh);
@@ -1470,14 +1470,14 @@ namespace EldaTo
                         m_dataView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
                         m_dataView.AllowUserToAddRows = false;
 
-                        m_Conn.Close();
+                        connection.Close();
                         loadSchemeSuccessful = true;
                     }
                     catch (Exception ex)
                     {
                         m_logger.LogException(MethodBase.GetCurrentMethod(), "Runtime exception: {0}", ex.Message);
                         m_logger.LogException(ex.StackTrace);
-                        m_Conn.Close();
+                        connection.Close();
                         string func = "DataGridView_LoadScheme";
                         MessageBox.Show(ex.Message + "\n\n" + m_DbMessage + "\nFunc: " + func, "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime exception"));
                     }
@@ -1927,15 +1927,15 @@ namespace EldaTo
             m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Enter method, scheme_name = {0}", scheme_name);
 
             bool bRetval = false;
-            using (SQLiteConnection m_Conn = new SQLiteConnection("data source=" + my_EldaTo.source))
+            using (SQLiteConnection connection = new SQLiteConnection("data source=" + my_EldaTo.source))
             {
                 m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Open SQLiteConnection to {0}", my_EldaTo.source);
                 using (SQLiteCommand command = new SQLiteCommand())
                 {
                     try
                     {
-                        command.Connection = m_Conn;
-                        m_Conn.Open();
+                        command.Connection = connection;
+                        connection.Open();
                         SQLiteHelper sh = new SQLiteHelper(command);
                         // Deletes by name, so every row with this name is removed.
                         string sqlQuery = "DELETE FROM " + my_EldaTo.table_name + " WHERE scheme_name = '" + EscapeSqlLiteral(scheme_name) + "';";
@@ -2232,15 +2232,15 @@ namespace EldaTo
                 return false;
             }
 
-            using (SQLiteConnection m_Conn = new SQLiteConnection("data source=" + my_EldaTo.source))
+            using (SQLiteConnection connection = new SQLiteConnection("data source=" + my_EldaTo.source))
             {
                  m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Open SQLiteConnection to {0}", my_EldaTo.source);
                 using (SQLiteCommand command = new SQLiteCommand())
                 {
                     try
                     {
-                        command.Connection = m_Conn;
-                        m_Conn.Open();
+                        command.Connection = connection;
+                        connection.Open();
 
                         // Search mode edits an existing row: it is updated by key unless another
                         // row already has the name.
@@ -2344,13 +2344,13 @@ namespace EldaTo
                             }
                         }
 
-                        m_Conn.Close();
+                        connection.Close();
                     }
                     catch (Exception e)
                     {
                         m_logger.LogException(MethodBase.GetCurrentMethod(), "Runtime exception: {0}", e.Message);
                         m_logger.LogException(e.StackTrace);
-                        m_Conn.Close();
+                        connection.Close();
                         string func = "DataGridView_Save";
                         MessageBox.Show(e.Message + "\n\n" + m_DbMessage + "\nFunc: " + func, "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime Exception"));
                     }
@@ -2550,15 +2550,15 @@ namespace EldaTo
             // Applying needs exactly one selected scheme row; the filter row can't be applied.
             if (!my_EldaTo.IsActivationModeSave() && m_dataView.SelectedRows.Count == 1 && m_dataView.SelectedRows[0].Index > 0)
             {
-                using (SQLiteConnection m_Conn = new SQLiteConnection("data source=" + my_EldaTo.source))
+                using (SQLiteConnection connection = new SQLiteConnection("data source=" + my_EldaTo.source))
                 {
                     m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Open SQLiteConnection to {0}", my_EldaTo.source);
                     using (SQLiteCommand command = new SQLiteCommand())
                     {
                         try
                         {
-                            command.Connection = m_Conn;
-                            m_Conn.Open();
+                            command.Connection = connection;
+                            connection.Open();
                             string user_tech_name = (string)m_dataView.SelectedRows[0].Cells["scheme_is_user_tech_name"].Value;
 
                             DataTable dtTech = LookupTechnology(command, user_tech_name, false);
@@ -2647,16 +2647,16 @@ namespace EldaTo
                                 }
                             }
 
-                            m_Conn.Close();
+                            connection.Close();
                         }
                         catch (Exception ex)
                         {
                             m_logger.LogException(MethodBase.GetCurrentMethod(), "Runtime exception: {0}", ex.Message);
                             m_logger.LogException(ex.StackTrace);
 
-                            if (m_Conn.State == ConnectionState.Open)
+                            if (connection.State == ConnectionState.Open)
                             {
-                                m_Conn.Close();
+                                connection.Close();
                             }
 
                             string func = "Button_ok_Click";
@@ -2844,15 +2844,15 @@ namespace EldaTo
         {
             m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Enter method");
 
-            using (SQLiteConnection m_Conn = new SQLiteConnection("data source=" + my_EldaTo.source))
+            using (SQLiteConnection connection = new SQLiteConnection("data source=" + my_EldaTo.source))
             {
                 m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Open SQLiteConnection to {0}", my_EldaTo.source);
                 using (SQLiteCommand command = new SQLiteCommand())
                 {
                     try
                     {
-                        command.Connection = m_Conn;
-                        m_Conn.Open();
+                        command.Connection = connection;
+                        connection.Open();
 
                         // The copy gets a name from SchemeNameHelper based on the original name
                         // and the names in the grid.
@@ -2883,13 +2883,13 @@ namespace EldaTo
                                 }
                             }
                         }
-                        m_Conn.Close();
+                        connection.Close();
                     }
                     catch (Exception ex)
                     {
                         m_logger.LogException(MethodBase.GetCurrentMethod(), "Runtime exception: {0}", ex.Message);
                         m_logger.LogException(ex.StackTrace);
-                        m_Conn.Close();
+                        connection.Close();
                         string func = "Copy_ToolStripMenuItem_Click";
                         MessageBox.Show(ex.Message + "\n\n" + m_DbMessage + "\nFunc: " + func, "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime Exception"));
                     }
@@ -3424,21 +3424,21 @@ namespace EldaTo
         /// <summary>
         /// Sets the width of a column to the specified width
         /// </summary>
-        /// <param name="colIndex">Column index</param>
+        /// <param name="colName">Column name</param>
         /// <param name="colWidth">New column width in pixels</param>
-        public void SetDataGridColumWidth(string colIndex, int colWidth)
+        public void SetDataGridColumWidth(string colName, int colWidth)
         {
-            m_dataView.Columns[colIndex].Width = colWidth;
+            m_dataView.Columns[colName].Width = colWidth;
         }
 
         /// <summary>
         /// Sets the display index of a column to the specified index
         /// </summary>
-        /// <param name="colIndex">Column index</param>
+        /// <param name="colName">Column name</param>
         /// <param name="displayIdx">New display index to be set</param>
-        public void SetDataGridColumDisplayIndex(string colIndex, int displayIdx)
+        public void SetDataGridColumDisplayIndex(string colName, int displayIdx)
         {
-            m_dataView.Columns[colIndex].DisplayIndex = displayIdx;
+            m_dataView.Columns[colName].DisplayIndex = displayIdx;
         }
 
         /// <summary>

@@ -12,13 +12,13 @@ namespace EldaTo {
         static void Main(string[] args) {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            EldaTo test = new EldaTo();
-            if (args.Length > 0) test.source = args[0];
-            if (args.Length > 1) test.machine_settings_path = args[1];
-            if (args.Length > 2) test.opticam_settings_path = args[2];
-            if (args.Length > 3) test.message_path = args[3];
-            test.SetupLoggerPaths(Path.GetTempPath(), "EldaTo");
-            test.Run(0);
+            EldaTo eldaTo = new EldaTo();
+            if (args.Length > 0) eldaTo.source = args[0];
+            if (args.Length > 1) eldaTo.machine_settings_path = args[1];
+            if (args.Length > 2) eldaTo.opticam_settings_path = args[2];
+            if (args.Length > 3) eldaTo.message_path = args[3];
+            eldaTo.SetupLoggerPaths(Path.GetTempPath(), "EldaTo");
+            eldaTo.Run(0);
         }
     }
 }

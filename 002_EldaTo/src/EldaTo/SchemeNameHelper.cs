@@ -33,14 +33,14 @@ namespace EldaTo
             similarSplittedSchemes.Sort(comparer);
 
             int suffix = 0;
-            string number = "";
-            string newNumber = "";
+            string prefix = "";
+            string newName = "";
             if (similarSplittedSchemes.Count > 0)
             {
                 // Only the last item after sorting sets the prefix. If its suffix is empty, suffix
                 // stays 0 and its whole name becomes the prefix: "Plan_x" gives "Plan_x0".
                 Tuple<string, string> itemGreatest = similarSplittedSchemes.Last();
-                number = itemGreatest.Item1;
+                prefix = itemGreatest.Item1;
                 int i;
                 if (Int32.TryParse(itemGreatest.Item2, out i))
                 {
@@ -50,20 +50,20 @@ namespace EldaTo
             else
             {
                 // With no longer names sharing the original as a prefix, "Plan" gives "Plan_0".
-                number = schemeNameOrig + "_";
+                prefix = schemeNameOrig + "_";
             }
 
-            newNumber = number + suffix.ToString();
+            newName = prefix + suffix.ToString();
 
             // Probing upward guarantees that the returned name is not in existingTemplates.
-            while (existingTemplates.Contains(newNumber))
+            while (existingTemplates.Contains(newName))
             {
                 suffix++;
-                newNumber = number + suffix.ToString();
+                newName = prefix + suffix.ToString();
             }
 
-            m_logger.LogInfo(MethodInfo.GetCurrentMethod(), "Exit method, return '{0}'", newNumber);
-            return newNumber;
+            m_logger.LogInfo(MethodInfo.GetCurrentMethod(), "Exit method, return '{0}'", newName);
+            return newName;
         }
 
         private List<string> FindSimilarSchemes(string schemeName, List<string> allSchemes)
@@ -84,24 +84,24 @@ namespace EldaTo
 
         private Tuple<string, string> SplitSchemeName(string schemeName)
         {
-            string str1 = null;
-            string str2 = null;
+            string prefix = null;
+            string digits = null;
 
             // The pattern is anchored to the end, so it matches only the trailing run of digits:
             // "Plan_12" splits into "Plan_" and "12".
-            var reg = Regex.Matches(schemeName, @"\d+$", RegexOptions.IgnoreCase);
-            if (reg.Count > 0)
+            var matches = Regex.Matches(schemeName, @"\d+$", RegexOptions.IgnoreCase);
+            if (matches.Count > 0)
             {
-                str2 = reg[reg.Count - 1].Value;
-                str1 = schemeName.Substring(0, schemeName.Length - str2.Length);
+                digits = matches[matches.Count - 1].Value;
+                prefix = schemeName.Substring(0, schemeName.Length - digits.Length);
             }
             else
             {
-                str1 = schemeName;
-                str2 = "";
+                prefix = schemeName;
+                digits = "";
             }
 
-            return new Tuple<string, string>(str1, str2);
+            return new Tuple<string, string>(prefix, digits);
         }
 
         private class SplittedSchemeNameComparer : IComparer<Tuple<string, string>>
