@@ -479,7 +479,7 @@ namespace EldaTo
                     // another type shows nothing.
                     if (col.ValueType == typeof(string))
                     {
-                        m_dataView[col.Index, 0].Value = valString; ;
+                        m_dataView[col.Index, 0].Value = valString;
                     }
                     else if (col.ValueType == typeof(int))
                     {
@@ -1274,8 +1274,7 @@ namespace EldaTo
                         m_logger.LogException(MethodBase.GetCurrentMethod(), "Runtime exception: {0}", ex.Message);
                         m_logger.LogException(ex.StackTrace);
                         connection.Close();
-                        string func = "DataGridView_SaveScheme";
-                        MessageBox.Show(ex.Message + "\n\n" + m_DbMessage + "\nFunc: " + func, "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime exception"));
+                        MessageBox.Show(ex.Message + "\n\n" + m_DbMessage + "\nFunc: DataGridView_SaveScheme", "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime exception"));
                     }
                 }
             }
@@ -1386,7 +1385,7 @@ namespace EldaTo
                                 // scheme_colour must come back as an int. The stored value has no
                                 // alpha byte, e.g. 16711680 reads as R 255, G 0, B 0 with alpha 0,
                                 // and the comparison below ignores alpha.
-                                Color color = Color.FromArgb((int)row["scheme_colour"]); ; // Backup
+                                Color color = Color.FromArgb((int)row["scheme_colour"]); // Backup
 
                                 if (m_filterColor != Color.Empty)
                                 {
@@ -1478,8 +1477,7 @@ namespace EldaTo
                         m_logger.LogException(MethodBase.GetCurrentMethod(), "Runtime exception: {0}", ex.Message);
                         m_logger.LogException(ex.StackTrace);
                         connection.Close();
-                        string func = "DataGridView_LoadScheme";
-                        MessageBox.Show(ex.Message + "\n\n" + m_DbMessage + "\nFunc: " + func, "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime exception"));
+                        MessageBox.Show(ex.Message + "\n\n" + m_DbMessage + "\nFunc: DataGridView_LoadScheme", "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime exception"));
                     }
                     this.ResumeLayout();
                 }
@@ -1671,8 +1669,7 @@ namespace EldaTo
             {
                 m_logger.LogException(MethodBase.GetCurrentMethod(), "Runtime exception: {0}", e.Message);
                 m_logger.LogException(e.StackTrace);
-                string func = "DataGridView_CheckSchemeExists";
-                MessageBox.Show(e.Message + "\n\n" + m_DbMessage + "\nFunc: " + func, "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime exception"));
+                MessageBox.Show(e.Message + "\n\n" + m_DbMessage + "\nFunc: DataGridView_CheckSchemeExists", "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime exception"));
             }
 
             m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Exit method, return {0}", bExists);
@@ -1731,8 +1728,7 @@ namespace EldaTo
             {
                 m_logger.LogException(MethodBase.GetCurrentMethod(), "Runtime exception: {0}", e.Message);
                 m_logger.LogException(e.StackTrace);
-                string func = "LookupUserTechnology";
-                MessageBox.Show(e.Message + "\n\n" + m_DbMessage + "\nFunc: " + func, "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime exception"));
+                MessageBox.Show(e.Message + "\n\n" + m_DbMessage + "\nFunc: LookupUserTechnology", "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime exception"));
                 table = null;
             }
 
@@ -1787,8 +1783,7 @@ namespace EldaTo
             {
                 m_logger.LogException(MethodBase.GetCurrentMethod(), "Runtime exception: {0}", e.Message);
                 m_logger.LogException(e.StackTrace);
-                string func = "LookupOEMTechnology";
-                MessageBox.Show(e.Message + "\n\n" + m_DbMessage + "\nFunc: " + func, "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime exception"));
+                MessageBox.Show(e.Message + "\n\n" + m_DbMessage + "\nFunc: LookupOEMTechnology", "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime exception"));
                 table = null;
             }
             return table;
@@ -1909,8 +1904,7 @@ namespace EldaTo
             {
                 m_logger.LogException(MethodBase.GetCurrentMethod(), "Runtime exception: {0}", e.Message);
                 m_logger.LogException(e.StackTrace);
-                string func = "DataGridView_UpdateScheme";
-                MessageBox.Show(e.Message + "\n\n" + m_DbMessage + "\nFunc: " + func, "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime exception"));
+                MessageBox.Show(e.Message + "\n\n" + m_DbMessage + "\nFunc: DataGridView_UpdateScheme", "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime exception"));
             }
 
             m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Exit method, return {0}", success);
@@ -1947,8 +1941,7 @@ namespace EldaTo
                     {
                         m_logger.LogException(MethodBase.GetCurrentMethod(), "Runtime exception: {0}", e.Message);
                         m_logger.LogException(e.StackTrace);
-                        string func = "DataGridView_DeleteScheme";
-                        MessageBox.Show(e.Message + "\n\n" + m_DbMessage + "\nFunc: " + func, "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime exception"));
+                        MessageBox.Show(e.Message + "\n\n" + m_DbMessage + "\nFunc: DataGridView_DeleteScheme", "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime exception"));
                     }
                 }
             }
@@ -2045,8 +2038,7 @@ namespace EldaTo
             {
                 m_logger.LogException(MethodBase.GetCurrentMethod(), "Runtime exception: {0}", e.Message);
                 m_logger.LogException(e.StackTrace);
-                string func = "DataGridView_InsertScheme";
-                MessageBox.Show(e.Message + "\n\n" + m_DbMessage + "\nFunc: " + func, "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime exception"));
+                MessageBox.Show(e.Message + "\n\n" + m_DbMessage + "\nFunc: DataGridView_InsertScheme", "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime exception"));
             }
 
             m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Exit method, return '{0}'", bRetval);
@@ -2140,8 +2132,7 @@ namespace EldaTo
             {
                 m_logger.LogException(MethodBase.GetCurrentMethod(), "Runtime exception: {0}", e.Message);
                 m_logger.LogException(e.StackTrace);
-                string func = "DataGridView_InsertScheme";
-                MessageBox.Show(e.Message + "\n\n" + m_DbMessage + "\nFunc: " + func, "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime exception"));
+                MessageBox.Show(e.Message + "\n\n" + m_DbMessage + "\nFunc: DataGridView_InsertScheme", "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime exception"));
             }
 
             m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Exit method, return '{0}'", bRetval);
@@ -2351,8 +2342,7 @@ namespace EldaTo
                         m_logger.LogException(MethodBase.GetCurrentMethod(), "Runtime exception: {0}", e.Message);
                         m_logger.LogException(e.StackTrace);
                         connection.Close();
-                        string func = "DataGridView_Save";
-                        MessageBox.Show(e.Message + "\n\n" + m_DbMessage + "\nFunc: " + func, "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime Exception"));
+                        MessageBox.Show(e.Message + "\n\n" + m_DbMessage + "\nFunc: DataGridView_Save", "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime Exception"));
                     }
                 }
             }
@@ -2659,8 +2649,7 @@ namespace EldaTo
                                 connection.Close();
                             }
 
-                            string func = "Button_ok_Click";
-                            MessageBox.Show(ex.Message + "\n\n" + m_DbMessage + "\nFunc: " + func, "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime Exception"));
+                            MessageBox.Show(ex.Message + "\n\n" + m_DbMessage + "\nFunc: Button_ok_Click", "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime Exception"));
                         }
                     }
                 }
@@ -2890,8 +2879,7 @@ namespace EldaTo
                         m_logger.LogException(MethodBase.GetCurrentMethod(), "Runtime exception: {0}", ex.Message);
                         m_logger.LogException(ex.StackTrace);
                         connection.Close();
-                        string func = "Copy_ToolStripMenuItem_Click";
-                        MessageBox.Show(ex.Message + "\n\n" + m_DbMessage + "\nFunc: " + func, "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime Exception"));
+                        MessageBox.Show(ex.Message + "\n\n" + m_DbMessage + "\nFunc: Copy_ToolStripMenuItem_Click", "Tech template " + m_messageManager.GetTranslation("ID_title_runtime_exception", "Runtime Exception"));
                     }
                 }
             }
@@ -3146,12 +3134,9 @@ namespace EldaTo
             cancelToolStripMenuItem.Text = m_messageManager.GetTranslation("ID_menu_cancel", "Cancel");
 
             ToolTip toolTip = new ToolTip();
-            string buttonText1 = m_messageManager.GetToolTip("ID_button_reset_filters", "Reset all filters of columns");
-            toolTip.SetToolTip(this.button_resetfilter, buttonText1);
-            string buttonText2 = m_messageManager.GetToolTip("ID_button_save_defaults", "Save defaults");
-            toolTip.SetToolTip(this.button_save_defaults, buttonText2);
-            string buttonText3 = m_messageManager.GetToolTip("ID_button_refresh", "Refresh table");
-            toolTip.SetToolTip(this.button_refresh, buttonText3);
+            toolTip.SetToolTip(this.button_resetfilter, m_messageManager.GetToolTip("ID_button_reset_filters", "Reset all filters of columns"));
+            toolTip.SetToolTip(this.button_save_defaults, m_messageManager.GetToolTip("ID_button_save_defaults", "Save defaults"));
+            toolTip.SetToolTip(this.button_refresh, m_messageManager.GetToolTip("ID_button_refresh", "Refresh table"));
 
             m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Exit method");
         }
@@ -3343,7 +3328,7 @@ namespace EldaTo
             // Only the RGB bytes of scheme_colour count here, because the alpha computed above
             // replaces its top byte. Example: 16711680 with transparency 0 gives R 255, G 0, B 0
             // at full alpha.
-            Color colorRGB = Color.FromArgb((int)row["scheme_colour"]); ; // Backup
+            Color colorRGB = Color.FromArgb((int)row["scheme_colour"]); // Backup
             Color result = Color.FromArgb(transparency, colorRGB);
 
             m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Exit method, return {0}", result);

@@ -334,11 +334,10 @@ namespace EldaTo
                 m_logger.LogWarning(MethodBase.GetCurrentMethod(), ex.Message);
 
                 result = false;
-                var funcname = MethodBase.GetCurrentMethod().Name;
 
                 // The failure is also shown to the user, and false is returned; nothing was saved,
                 // because the save is the last step.
-                MessageBox.Show(ex.Message + "\n\nFunc: " + funcname, "Tech template Runtime exception");
+                MessageBox.Show(ex.Message + "\n\nFunc: " + MethodBase.GetCurrentMethod().Name, "Tech template Runtime exception");
             }
 
             m_logger.LogInfo(MethodBase.GetCurrentMethod(), "Exit method, return '{0}'", result);
