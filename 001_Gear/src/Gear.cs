@@ -17,7 +17,6 @@ namespace Gear
 
         public bool UserInterface(string S_Country, ref string xmlParameter, ref string xmlLayout, ref string xmlGeometry, ref string S_Error)
         {
-            bool UserInterfaceRet = default;
             try
             {
                 // Null inputs are turned into empty strings so later code never sees null.
@@ -58,15 +57,12 @@ namespace Gear
                 // and the method returns false.
                 S_Error = ex.Message;
                 Microsoft.VisualBasic.Interaction.MsgBox(ex.Message, Microsoft.VisualBasic.MsgBoxStyle.Critical, null);
-                UserInterfaceRet = false;
+                return false;
             }
-
-            return UserInterfaceRet;
         }
 
         public bool Calculate(string S_Country, ref string xmlParameter, ref string xmlGeometry, ref string S_Error)
         {
-            bool CalculateRet = default;
             try
             {
                 if (string.IsNullOrEmpty(S_Country))
@@ -124,10 +120,8 @@ namespace Gear
             {
                 S_Error = ex.Message;
                 Microsoft.VisualBasic.Interaction.MsgBox(ex.Message, Microsoft.VisualBasic.MsgBoxStyle.Critical, null);
-                CalculateRet = false;
+                return false;
             }
-
-            return CalculateRet;
         }
 
         public bool UserInterface2(string BaseDir, string S_Country, ref string xmlParameter, ref string xmlLayout, ref string xmlGeometry, ref string S_Error)
@@ -155,7 +149,7 @@ namespace Gear
             string language = GicLibResourceManager.GetLanguageFromCountry(S_Country, "en-US");
 
             // Thread current language 
-            var language_culture = (System.Globalization.CultureInfo)new System.Globalization.CultureInfo(language).Clone();
+            var language_culture = new System.Globalization.CultureInfo(language);
             // Invariant decimal point and comma grouping keep number parsing and formatting of the
             // XML independent of the chosen language, while UI text still follows it.
             language_culture.NumberFormat.NumberDecimalSeparator = ".";
