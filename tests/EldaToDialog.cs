@@ -13,7 +13,7 @@ namespace Tests
     /// </summary>
     public class EldaToDialog : IDisposable
     {
-        private static readonly string DataDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "002_EldaTo", "data");
+        private static readonly string DataDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "EldaTo", "data");
 
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "eldato-test-" + Guid.NewGuid().ToString("N"));
         public string Database => Path.Combine(Folder, "wire.db");

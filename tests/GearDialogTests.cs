@@ -8,7 +8,7 @@ namespace Tests
 {
     public class GearDialogTests
     {
-        private static readonly string ExampleParameters = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "001_Gear", "example", "gear.xml"));
+        private static readonly string ExampleParameters = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "Gear", "example", "gear.xml"));
 
         /// <summary>
         /// Runs UserInterface on the example's parameters; act works the dialog once it is shown.
